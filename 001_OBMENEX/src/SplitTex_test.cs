@@ -1,0 +1,108 @@
+using UnityEngine;
+using OBMENEX;
+
+public class SplitTex_test : MonoBehaviour {
+
+    public Texture2D orgTes;
+    public Material skyBox;
+    public Texture2D[] targetR;
+	// Use this for initialization
+	void Start () {
+
+        targetR = LProjectee_Toolkit.Box_Split(orgTes);
+
+        // Mapping of slices to faces: slice 0 is the bottom of the texture, since GetPixels counts
+        // rows from the bottom.
+        skyBox.SetTexture("_FrontTex", targetR[4]);
+        skyBox.SetTexture("_BackTex", targetR[2]);
+        skyBox.SetTexture("_LeftTex", targetR[3]);
+        skyBox.SetTexture("_RightTex", targetR[5]);
+        skyBox.SetTexture("_UpTex", targetR[1]);
+        skyBox.SetTexture("_DownTex", targetR[0]);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+
+    public Texture2D[] Box_Split( Texture2D tex)
+    {
+        Texture2D[] target = new Texture2D[6];
+        // The texture is a vertical strip of six square faces; for example a height of 6144 gives
+        // 1024 rows per face.
+        float lenSec = tex.height / 6.0f;
+        int Width = tex.width;  int lenXsec = Mathf.FloorToInt(lenSec);
+        for (int i = 0; i < 6; i++)
+        {
+            int height = 0;
+            int width = Mathf.FloorToInt(i * lenSec);
+            // GetPixels takes x first and then y: here x is always 0 and y is i * lenSec, so each
+            // slice is a full-width horizontal band.
+            Color[] col = tex.GetPixels(height, width, Width, lenXsec);
+            // The new texture's size has to equal the block read, because SetPixels without a size
+            // expects width times height colors.
+            Texture2D Tcopy = new Texture2D(Width, lenXsec);
+            Tcopy.SetPixels(col);
+            Tcopy.Apply();
+            target[i] = Tcopy;
+        }
+        return target;
+    }
+
+    public Texture2D[] Box_Split2(Texture2D tex)
+    {
+        Texture2D[] target = new Texture2D[6];
+        float lenSec = tex.height / 6.0f;
+        // This reads 5 columns fewer than the full width, so the right edge of each face gets
+        // dropped.
+        int Width = tex.width-5; int lenXsec = Mathf.FloorToInt(lenSec);
+        int height = 0;
+
+        int width = 0;
+        Color[] col = tex.GetPixels(height, width, Width, lenXsec);
+        Texture2D Tcopy = new Texture2D(Width, lenXsec);
+        Tcopy.SetPixels(col);
+        Tcopy.Apply();
+        target[0] = Tcopy;
+
+        width = Mathf.FloorToInt(lenSec);
+        col = tex.GetPixels(height, width, Width, lenXsec);
+        Tcopy = new Texture2D(Width, lenXsec);
+        Tcopy.SetPixels(col);
+        Tcopy.Apply();
+        target[1] = Tcopy;
+
+        width = Mathf.FloorToInt(lenSec*2);
+        col = tex.GetPixels(height, width, Width, lenXsec);
+        Tcopy = new Texture2D(Width, lenXsec);
+        Tcopy.SetPixels(col);
+        Tcopy.Apply();
+        target[2] = Tcopy;
+
+        width = Mathf.FloorToInt(lenSec*3);
+        col = tex.GetPixels(height, width, Width, lenXsec);
+        Tcopy = new Texture2D(Width, lenXsec);
+        Tcopy.SetPixels(col);
+        Tcopy.Apply();
+        target[3] = Tcopy;
+
+        width = Mathf.FloorToInt(lenSec*4);
+        col = tex.GetPixels(height, width, Width, lenXsec);
+        Tcopy = new Texture2D(Width, lenXsec);
+        Tcopy.SetPixels(col);
+        Tcopy.Apply();
+        target[4] = Tcopy;
+
+        width = Mathf.FloorToInt(lenSec*5);
+        col = tex.GetPixels(height, width, Width, lenXsec);
+        Tcopy = new Texture2D(Width, lenXsec);
+        Tcopy.SetPixels(col);
+        Tcopy.Apply();
+        target[5] = Tcopy;
+
+        return target;
+    }
+
+}
