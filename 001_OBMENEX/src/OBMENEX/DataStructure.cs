@@ -6,7 +6,8 @@ using OBMENEX;
 public enum DEVICE_TYPE
 {
     NORMAL_SIMGLE_SCREEN = 0,
-    VR_STAND_SCREEN = 1
+    VR_STAND_SCREEN = 1,
+    SP_3DTV = 2
 }
 
 public enum MEDIA_PLAY_MODE

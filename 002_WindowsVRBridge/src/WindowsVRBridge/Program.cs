@@ -50,10 +50,9 @@ namespace WindowsVRBridge
                     MessageBox.Show("启动Launcher需要传入参数");
                     return;
                 }
-                // The JSON is everything after the executable path plus two characters, which
-                // assumes the path was quoted on the command line; an unquoted path would cut off
-                // the first character of the JSON.
-                string json = System.Environment.CommandLine.Substring(args[0].Length + 2);
+                // The JSON is everything after the executable path, its closing quote if it was
+                // quoted, and the separating space.
+                string json = System.Environment.CommandLine.Substring(System.Environment.CommandLine.IndexOf(args[0]) + args[0].Length).TrimStart('"').Substring(1);
                 Logger.LogFormat("ppt input params:{0}", System.Environment.CommandLine);
                 Logger.LogFormat("json param:{0}", json);
                 IJsonNode jsonObj = MyJson.Parse(json);
