@@ -76,15 +76,18 @@ namespace Tests
         public void OpensABmpThroughBitMap()
         {
             string file = Path.Combine(Run.TempDir(), "pic.bmp");
-            File.WriteAllBytes(file, Bmp.Make24(3, 2, (x, y) => new byte[] { (byte)(x * 100), (byte)(y * 200), 50 }));
+            // 256 colours: entry i is B = i, G = 2i, R = 255 - i; pixel (x, y) takes entry 10x + y.
+            var table = new byte[1024];
+            for (int i = 0; i < 256; i++) { table[i * 4] = (byte)i; table[i * 4 + 1] = (byte)(2 * i); table[i * 4 + 2] = (byte)(255 - i); }
+            File.WriteAllBytes(file, Bmp.Make(3, 2, 8, 0, table, (y, w) => new byte[] { (byte)y, (byte)(10 + y), (byte)(20 + y) }));
             Scene.Open(Scene.Request("bmp", 1, 1, file));
             Assert.True(Shows("bmp"));
             Texture2D tex = Scene.ShownTexture(CLProjecteeBase.m_left);
             Assert.Equal(3, tex.width);
             Color c = tex.GetPixel(2, 1);
-            Assert.Equal(200 / 255f, c.r, 3);
-            Assert.Equal(200 / 255f, c.g, 3);
-            Assert.Equal(50 / 255f, c.b, 3);
+            Assert.Equal(234 / 255f, c.r, 3);
+            Assert.Equal(42 / 255f, c.g, 3);
+            Assert.Equal(21 / 255f, c.b, 3);
         }
 
         [Fact]

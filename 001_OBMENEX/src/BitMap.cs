@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Decodes a BMP from raw file bytes into a Texture2D. It assumes the 54-byte header with pixel
-/// data directly after it.
+/// Decodes a BMP from raw file bytes into a Texture2D. 16-bit 5-5-5, 24- and 32-bit pixels follow
+/// the 54-byte header directly; 4- and 8-bit and 5-6-5 pixels start at the header's data offset.
 /// </summary>
 public class BitMap
 {
@@ -159,10 +159,45 @@ public class BitMap
 
     public Color[] Parse4Bmp(byte[] bytes, Color[] colors)
     {
-        return colors;
+        return ParseIndexedBmp(bytes, colors);
     }
     public Color[] Parse8Bmp(byte[] bytes, Color[] colors)
     {
+        return ParseIndexedBmp(bytes, colors);
+    }
+
+    /// <summary>
+    /// 4- and 8-bit pixels are indexes into the colour table that follows the 54-byte header
+    /// (1 &lt;&lt; Type entries of B,G,R,0). Pixels start at the data offset held at bytes 10..13,
+    /// rows run bottom-up and are padded to 4 bytes, and 4-bit pixels take the high nibble first.
+    /// </summary>
+    private Color[] ParseIndexedBmp(byte[] bytes, Color[] colors)
+    {
+        Color[] table = new Color[1 << this.Type];
+        for (int i = 0; i < table.Length; i++)
+        {
+            int t = 54 + i * 4;
+            table[i] = new Color((float)bytes[t + 2] / 255, (float)bytes[t + 1] / 255, (float)bytes[t] / 255);
+        }
+        int offset = ParseBmpWidthNHeight(bytes[10], bytes[11], bytes[12], bytes[13]);
+        int rowBytes = (_width * this.Type + 31) / 32 * 4;
+        for (int iy = 0; iy < _height; iy++)
+        {
+            for (int ix = 0; ix < _width; ix++)
+            {
+                int index;
+                if (this.Type == 4)
+                {
+                    byte b = bytes[offset + iy * rowBytes + ix / 2];
+                    index = ix % 2 == 0 ? b >> 4 : b & 15;
+                }
+                else
+                {
+                    index = bytes[offset + iy * rowBytes + ix];
+                }
+                colors[iy * _width + ix] = table[index];
+            }
+        }
         return colors;
     }
 
@@ -176,10 +211,12 @@ public class BitMap
                 for (int iy = 0; iy < _height; iy++)
                 {
                     int lI = iy * _width + ix;
-                    // Two bytes per pixel, little-endian, at 54+2*i, with no row padding.
-                    int lR = (bytes[lI * 2 + 55]) << 1 >> 3;
-                    int lG = ((bytes[lI * 2 + 55] << 6 & 255) >> 3) + (bytes[lI * 2 + 54] >> 5);
-                    int lB = (bytes[lI * 2 + 54] & 31);
+                    // Two bytes per pixel, little-endian, from 54 on; rows are padded to lRest
+                    // pixels (4 bytes).
+                    int lP = (iy * lRest + ix) * 2;
+                    int lR = (bytes[lP + 55]) << 1 >> 3;
+                    int lG = ((bytes[lP + 55] << 6 & 255) >> 3) + (bytes[lP + 54] >> 5);
+                    int lB = (bytes[lP + 54] & 31);
                     Color col = new Color((float)lR / 32, (float)lG / 32, (float)lB / 32);
                     colors[lI] = col;
                 }
@@ -187,15 +224,18 @@ public class BitMap
         }
         else if (this._bicompression == 3)
         {
+            // 5-6-5 pixels start at the data offset, after the colour masks.
+            int offset = ParseBmpWidthNHeight(bytes[10], bytes[11], bytes[12], bytes[13]);
             for (int ix = 0; ix < _width; ix++)
             {
                 for (int iy = 0; iy < _height; iy++)
                 {
                     int lI = iy * _width + ix;
-                    int lR = bytes[lI * 2 + 1] >> 3;
-                    int lG = ((bytes[lI * 2 + 1] << 5 & 63) + (bytes[lI * 2] >> 5));
-                    int lB = (bytes[lI * 2] & 31);
-                    Color col = new Color((float)lR / 32, (float)lG / 32, (float)lB / 32);
+                    int lP = offset + (iy * lRest + ix) * 2;
+                    int lR = bytes[lP + 1] >> 3;
+                    int lG = ((bytes[lP + 1] & 7) << 3) + (bytes[lP] >> 5);
+                    int lB = (bytes[lP] & 31);
+                    Color col = new Color((float)lR / 32, (float)lG / 64, (float)lB / 32);
                     colors[lI] = col;
                 }
             }
