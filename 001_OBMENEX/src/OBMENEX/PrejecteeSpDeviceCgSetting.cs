@@ -11,6 +11,9 @@ namespace OBMENEX
         private int orgRightCullMask;
         void Start()
         {
+            orgLeftCullMask = left.cullingMask;
+            orgRightCullMask = right.cullingMask;
+            LProjecteeManager.m_SeportDeviceCg.AddListener(OnSeportDeviceCg);
         }
 
         // Update is called once per frame
