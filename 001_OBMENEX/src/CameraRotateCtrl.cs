@@ -42,11 +42,13 @@ public class CameraRotateCtrl : MonoBehaviour
     private void OnEnable()
     {
         EasyTouch.On_Swipe += OnDrag;
+        EasyTouch.On_DoubleTap += OnDoubleTap;
     }
 
     private void OnDisable()
     {
         EasyTouch.On_Swipe -= OnDrag;
+        EasyTouch.On_DoubleTap -= OnDoubleTap;
     }
 
     private void Update()

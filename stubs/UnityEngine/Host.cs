@@ -26,6 +26,8 @@ namespace UnityEngine
 
         /// <summary>True once Application.Quit has been handled: the host program stops.</summary>
         public static bool quit;
+        /// <summary>Set by Application.Quit; handled at the end of the frame.</summary>
+        public static bool quitRequested;
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
@@ -79,7 +81,7 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadScene(name);
             }
-            if (Application.quitRequested)
+            if (quitRequested)
             {
                 foreach (var b in GameObject.all.ToList().SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.awoken).ToList())
                     Send(b, "OnApplicationQuit");
@@ -252,10 +254,9 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static bool quitRequested;
         public static bool runInBackground;
         public static string dataPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data"); } }
-        public static void Quit() { quitRequested = true; }
+        public static void Quit() { Host.quitRequested = true; }
     }
 
     public static class Debug

@@ -1,6 +1,6 @@
 // Replacement for the Vlc.DotNet.Core binding, which is not served: the VlcMediaPlayer members that
 // VideoCtrl calls, handing on to LibVLCSharp over the system's libvlc. Frames are decoded to memory
-// (RV24: R,G,B bytes, rows from the top) into MemoryRenderer.CurrentBytes. libvlc's events are
+// (libvlc's RV24: R,G,B bytes, rows from the top) into MemoryRenderer.CurrentBytes as B,G,R. libvlc's events are
 // raised again on a worker thread, since calling libvlc from inside its own callback deadlocks.
 using System;
 using System.Collections.Concurrent;
@@ -108,6 +108,13 @@ namespace Vlc.DotNet.Core
         {
             byte[] frame = MemoryRenderer.frame ?? new byte[bufferSize];
             Marshal.Copy(buffer, frame, 0, bufferSize);
+            // The renderer hands on B,G,R, as a Windows bitmap holds it.
+            for (int i = 0; i < bufferSize; i += 3)
+            {
+                byte r = frame[i];
+                frame[i] = frame[i + 2];
+                frame[i + 2] = r;
+            }
             MemoryRenderer.frame = frame;
         }
 
