@@ -131,11 +131,10 @@ namespace Tests
             Assert.Equal(0.5f, Uvs(CLProjecteeBase.m_left).Min(uv => uv.y), 4);
             Assert.Equal(1f, Uvs(CLProjecteeBase.m_left).Max(uv => uv.x), 4);
             // LIGUANG: the LiGuang mesh, left-right mapped, the sphere hidden.
-            GameObject sphere = CLProjecteeBase.m_left;
             Scene.Open(Scene.Request("lg", 1, 2, Scene.Data("sky.jpg")));
             Assert.True(Shows("lg"));
             Assert.Equal("Projectee_LiGuang", CLProjecteeBase.m_left.name);
-            Assert.False(sphere.activeSelf);
+            Assert.Null(GameObject.Find("Projectee_Sphere180_Left"));
             Assert.Equal(0.5f, Uvs(CLProjecteeBase.m_left).Max(uv => uv.x), 4);
         }
 

@@ -56,5 +56,49 @@ namespace Tests
                 Stop(p);
             }
         }
+
+        [Fact]
+        public void OpensAModelFromARequest()
+        {
+            string log = Path.Combine(PlayerDir, "Player_Data", "Log", "logger.txt");
+            Process p = Start(log, Scene.Request("cube", 6, 1, Scene.Data("cube.obj")));
+            try
+            {
+                Assert.True(Run.Wait(() => Run.ReadShared(log).Contains("Play model:" + Scene.Data("cube.obj") + ", camera distance:1.19")));
+            }
+            finally
+            {
+                Stop(p);
+            }
+        }
+
+        [Fact]
+        public void PptStartPreloadsAndPlaysOverTcp()
+        {
+            string log = Path.Combine(PlayerDir, "Player_Data", "Log", "logger.txt");
+            File.Delete(log);
+            Process p = Process.Start(new ProcessStartInfo(Path.Combine(PlayerDir, "3dppt.sh")) { UseShellExecute = false });
+            try
+            {
+                Assert.True(Run.Wait(() => Run.ReadShared(log).Contains("Start to Listen ip:127.0.0.1, port:12001")));
+                Send(new byte[] { 9, 0, 0, 0, 1, 0 });
+                foreach (var packet in new[] { new { cmd = 1, file = "cube.obj" }, new { cmd = 2, file = "tall.obj" } })
+                {
+                    byte[] path = Encoding.UTF8.GetBytes(Scene.Data(packet.file));
+                    var data = new System.Collections.Generic.List<byte>(System.BitConverter.GetBytes(8 + path.Length));
+                    data.AddRange(System.BitConverter.GetBytes(packet.cmd));
+                    data.AddRange(path);
+                    Send(data.ToArray());
+                }
+                Assert.True(Run.Wait(() => Run.ReadShared(log).Contains("Play model:" + Scene.Data("tall.obj"))));
+                string text = Run.ReadShared(log);
+                Assert.Contains("Receive preload command, file:" + Scene.Data("cube.obj"), text);
+                Assert.Equal(2, text.Split(new[] { " command, file:" }, System.StringSplitOptions.None).Length - 1);
+            }
+            finally
+            {
+                Stop(p);
+            }
+        }
     }
 }

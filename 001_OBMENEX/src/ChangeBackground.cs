@@ -29,6 +29,7 @@ public class ChangeBackground : MonoBehaviour {
 
         }
         m_maxCount = skyboxs.Length;
+        init();
     }
     void OnValueChanged(bool isOn)
     {

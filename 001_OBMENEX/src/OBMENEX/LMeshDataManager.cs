@@ -1,8 +1,8 @@
 namespace OBMENEX
 {
     /// <summary>
-    /// Holds one mesh pair per projection, made on first use; each right mesh is a clone of its
-    /// left one with its own object.
+    /// Holds one mesh pair per projection, made on first use in a scene; each right mesh is a
+    /// clone of its left one with its own object.
     /// </summary>
     public class LMeshDataManager
     {
@@ -24,6 +24,14 @@ namespace OBMENEX
         private PanorameLiGuangMesh m_LiGuangLeft, m_LiGuangRight;
         private PanorameCubeMesh m_CubeLeft, m_CubeRight;
 
+        /// <summary>
+        /// The objects belong to the scene that made them; after a scene load they are made again.
+        /// </summary>
+        private static bool Gone(PBaseMesh mesh)
+        {
+            return mesh == null || mesh.OrgMeshObj == null;
+        }
+
         private static string RightName(PBaseMesh left)
         {
             return left.OrgMeshObj.name.Replace("_Left", "") + "_Right";
@@ -31,51 +39,51 @@ namespace OBMENEX
 
         public PanorameSphereMesh P360SphereMeshLeft
         {
-            get { return m_360SphereLeft ?? (m_360SphereLeft = new PanorameSphereMesh()); }
+            get { if (Gone(m_360SphereLeft)) m_360SphereLeft = new PanorameSphereMesh(); return m_360SphereLeft; }
         }
         public PanorameSphereMesh P360SphereMeshRight
         {
-            get { return m_360SphereRight ?? (m_360SphereRight = new PanorameSphereMesh(P360SphereMeshLeft, RightName(P360SphereMeshLeft))); }
+            get { if (Gone(m_360SphereRight)) m_360SphereRight = new PanorameSphereMesh(P360SphereMeshLeft, RightName(P360SphereMeshLeft)); return m_360SphereRight; }
         }
         public PanorameHalfSphereMesh P180SphereMeshLeft
         {
-            get { return m_180SphereLeft ?? (m_180SphereLeft = new PanorameHalfSphereMesh()); }
+            get { if (Gone(m_180SphereLeft)) m_180SphereLeft = new PanorameHalfSphereMesh(); return m_180SphereLeft; }
         }
         public PanorameHalfSphereMesh P180SphereMeshRight
         {
-            get { return m_180SphereRight ?? (m_180SphereRight = new PanorameHalfSphereMesh(P180SphereMeshLeft, RightName(P180SphereMeshLeft))); }
+            get { if (Gone(m_180SphereRight)) m_180SphereRight = new PanorameHalfSphereMesh(P180SphereMeshLeft, RightName(P180SphereMeshLeft)); return m_180SphereRight; }
         }
         public PanorameHalfCylinderMesh P360CylinderMeshLeft
         {
-            get { return m_360CylinderLeft ?? (m_360CylinderLeft = new PanorameHalfCylinderMesh()); }
+            get { if (Gone(m_360CylinderLeft)) m_360CylinderLeft = new PanorameHalfCylinderMesh(); return m_360CylinderLeft; }
         }
         public PanorameHalfCylinderMesh P360CylinderMeshRight
         {
-            get { return m_360CylinderRight ?? (m_360CylinderRight = new PanorameHalfCylinderMesh(P360CylinderMeshLeft, RightName(P360CylinderMeshLeft))); }
+            get { if (Gone(m_360CylinderRight)) m_360CylinderRight = new PanorameHalfCylinderMesh(P360CylinderMeshLeft, RightName(P360CylinderMeshLeft)); return m_360CylinderRight; }
         }
         public PanoramePlaneMesh PNormalPlaneMeshLeft
         {
-            get { return m_PlaneLeft ?? (m_PlaneLeft = new PanoramePlaneMesh()); }
+            get { if (Gone(m_PlaneLeft)) m_PlaneLeft = new PanoramePlaneMesh(); return m_PlaneLeft; }
         }
         public PanoramePlaneMesh PNormalPlaneMeshRight
         {
-            get { return m_PlaneRight ?? (m_PlaneRight = new PanoramePlaneMesh(PNormalPlaneMeshLeft, RightName(PNormalPlaneMeshLeft))); }
+            get { if (Gone(m_PlaneRight)) m_PlaneRight = new PanoramePlaneMesh(PNormalPlaneMeshLeft, RightName(PNormalPlaneMeshLeft)); return m_PlaneRight; }
         }
         public PanorameLiGuangMesh PLiGuangMeshLeft
         {
-            get { return m_LiGuangLeft ?? (m_LiGuangLeft = new PanorameLiGuangMesh()); }
+            get { if (Gone(m_LiGuangLeft)) m_LiGuangLeft = new PanorameLiGuangMesh(); return m_LiGuangLeft; }
         }
         public PanorameLiGuangMesh PLiGuangRight
         {
-            get { return m_LiGuangRight ?? (m_LiGuangRight = new PanorameLiGuangMesh(PLiGuangMeshLeft, RightName(PLiGuangMeshLeft))); }
+            get { if (Gone(m_LiGuangRight)) m_LiGuangRight = new PanorameLiGuangMesh(PLiGuangMeshLeft, RightName(PLiGuangMeshLeft)); return m_LiGuangRight; }
         }
         public PanorameCubeMesh PCubeMeshLeft
         {
-            get { return m_CubeLeft ?? (m_CubeLeft = new PanorameCubeMesh()); }
+            get { if (Gone(m_CubeLeft)) m_CubeLeft = new PanorameCubeMesh(); return m_CubeLeft; }
         }
         public PanorameCubeMesh PCubeMeshRight
         {
-            get { return m_CubeRight ?? (m_CubeRight = new PanorameCubeMesh(PCubeMeshLeft, RightName(PCubeMeshLeft))); }
+            get { if (Gone(m_CubeRight)) m_CubeRight = new PanorameCubeMesh(PCubeMeshLeft, RightName(PCubeMeshLeft)); return m_CubeRight; }
         }
     }
 }

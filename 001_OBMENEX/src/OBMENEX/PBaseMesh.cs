@@ -4,7 +4,7 @@ namespace OBMENEX
 {
     /// <summary>
     /// Base of the projection meshes: the mesh that CreateMesh builds, and a hidden object that
-    /// shows it. The object is kept across scene loads, as LMeshDataManager keeps the mesh.
+    /// shows it.
     /// </summary>
     public abstract class PBaseMesh
     {
@@ -23,7 +23,6 @@ namespace OBMENEX
             m_MeshObj = new GameObject(name);
             m_MeshObj.AddComponent<MeshFilter>().sharedMesh = m_Mesh;
             m_MeshObj.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Texture"));
-            Object.DontDestroyOnLoad(m_MeshObj);
             ResetObjTrans();
             m_MeshObj.SetActive(false);
         }
