@@ -184,15 +184,12 @@ namespace UnityEngine
         internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, A = 97, E = 101, Q = 113 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None = 0, E = 101, Q = 113 }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public class Gyroscope
@@ -222,7 +219,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) { return down[b]; }
         public static bool GetMouseButtonUp(int b) { return up[b]; }
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-        public static bool GetKey(KeyCode k) { return keys.Contains(k); }
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch GetTouch(int i) { return touchList[i]; }

@@ -212,8 +212,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
-
         internal void Activate()
         {
             if (Host.building) { Host.pendingAwake.Add(this); return; }
@@ -249,8 +247,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -264,7 +260,6 @@ namespace UnityEngine
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -314,16 +309,12 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
             if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-
-        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
 
         /// <summary>A child by name or by path "a/b", inactive ones included.</summary>
         public Transform Find(string path)
@@ -360,7 +351,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
-        public Vector2 anchorMin;
         public Vector2 anchorMax = Vector2.one;
         public Vector2 sizeDelta;
         public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }

@@ -146,7 +146,6 @@ namespace UnityEngine
                 Array.Copy(Pixels, (y + j) * width + x, block, j * blockWidth, blockWidth);
             return block;
         }
-        public void SetPixel(int x, int y, Color c) { Pixels[y * width + x] = c; }
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != width * height) throw new ArgumentException("SetPixels: the array size does not match the texture");
@@ -197,7 +196,6 @@ namespace UnityEngine
         }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
     }
 
     public class Renderer : Component
@@ -272,7 +270,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public int cullingMask = -1;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>

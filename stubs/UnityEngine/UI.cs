@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
     }
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToList()) l(arg0); }
     }
@@ -147,6 +145,5 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
-        public bool allowSwitchOff;
     }
 }
