@@ -23,6 +23,10 @@ public class BitMap
     /// 图片压缩的方式：【0 (BI_RGB)不压缩, 1(BI_RLE8)8位游程压缩,2(BI_RLE4)4位游程压缩】 ，实际工程基本没有采用压缩格式
     /// </summary>
     private int _bicompression;
+    /// <summary>
+    /// 像素数据的起始位置（文件头第10..13字节）
+    /// </summary>
+    private int _offset;
 
     public BitMap()
     {
@@ -97,6 +101,7 @@ public class BitMap
         this._height = ParseBmpWidthNHeight(lbytes[22], lbytes[23], lbytes[24], lbytes[25]);
         this.Type = lbytes[28];
         this.BiCompression = lbytes[30];
+        this._offset = ParseBmpWidthNHeight(lbytes[10], lbytes[11], lbytes[12], lbytes[13]);
 
         // Negative height, which marks top-down files, is rejected. The product check bounds the
         // Color array, and RequiredLength bounds the reads.
@@ -168,7 +173,7 @@ public class BitMap
 
     /// <summary>
     /// 4- and 8-bit pixels are indexes into the colour table that follows the 54-byte header
-    /// (1 &lt;&lt; Type entries of B,G,R,0). Pixels start at the data offset held at bytes 10..13,
+    /// (1 &lt;&lt; Type entries of B,G,R,0). Pixels start at the data offset (_offset),
     /// rows run bottom-up and are padded to 4 bytes, and 4-bit pixels take the high nibble first.
     /// </summary>
     private Color[] ParseIndexedBmp(byte[] bytes, Color[] colors)
@@ -179,7 +184,6 @@ public class BitMap
             int t = 54 + i * 4;
             table[i] = new Color((float)bytes[t + 2] / 255, (float)bytes[t + 1] / 255, (float)bytes[t] / 255);
         }
-        int offset = ParseBmpWidthNHeight(bytes[10], bytes[11], bytes[12], bytes[13]);
         int rowBytes = (_width * this.Type + 31) / 32 * 4;
         for (int iy = 0; iy < _height; iy++)
         {
@@ -188,12 +192,12 @@ public class BitMap
                 int index;
                 if (this.Type == 4)
                 {
-                    byte b = bytes[offset + iy * rowBytes + ix / 2];
+                    byte b = bytes[_offset + iy * rowBytes + ix / 2];
                     index = ix % 2 == 0 ? b >> 4 : b & 15;
                 }
                 else
                 {
-                    index = bytes[offset + iy * rowBytes + ix];
+                    index = bytes[_offset + iy * rowBytes + ix];
                 }
                 colors[iy * _width + ix] = table[index];
             }
@@ -225,13 +229,12 @@ public class BitMap
         else if (this._bicompression == 3)
         {
             // 5-6-5 pixels start at the data offset, after the colour masks.
-            int offset = ParseBmpWidthNHeight(bytes[10], bytes[11], bytes[12], bytes[13]);
             for (int ix = 0; ix < _width; ix++)
             {
                 for (int iy = 0; iy < _height; iy++)
                 {
                     int lI = iy * _width + ix;
-                    int lP = offset + (iy * lRest + ix) * 2;
+                    int lP = _offset + (iy * lRest + ix) * 2;
                     int lR = bytes[lP + 1] >> 3;
                     int lG = ((bytes[lP + 1] & 7) << 3) + (bytes[lP] >> 5);
                     int lB = (bytes[lP] & 31);

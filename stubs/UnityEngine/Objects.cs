@@ -89,10 +89,15 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (value == m_Active) return;
+            if (value)
+            {
+                m_Active = true;
+                Activated();
+                return;
+            }
             var before = transform.Descendants().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList();
-            m_Active = value;
-            if (value) Activated();
-            else foreach (var g in before) g.Deactivated();
+            m_Active = false;
+            foreach (var g in before) g.Deactivated();
         }
 
         internal void Activated()

@@ -27,9 +27,13 @@ namespace OBMENEX
         /// <summary>
         /// The objects belong to the scene that made them; after a scene load they are made again.
         /// </summary>
-        private static bool Gone(PBaseMesh mesh)
+        private static T Make<T>(ref T mesh, System.Func<T> create) where T : PBaseMesh
         {
-            return mesh == null || mesh.OrgMeshObj == null;
+            if (mesh == null || mesh.OrgMeshObj == null)
+            {
+                mesh = create();
+            }
+            return mesh;
         }
 
         private static string RightName(PBaseMesh left)
@@ -39,51 +43,51 @@ namespace OBMENEX
 
         public PanorameSphereMesh P360SphereMeshLeft
         {
-            get { if (Gone(m_360SphereLeft)) m_360SphereLeft = new PanorameSphereMesh(); return m_360SphereLeft; }
+            get { return Make(ref m_360SphereLeft, () => new PanorameSphereMesh()); }
         }
         public PanorameSphereMesh P360SphereMeshRight
         {
-            get { if (Gone(m_360SphereRight)) m_360SphereRight = new PanorameSphereMesh(P360SphereMeshLeft, RightName(P360SphereMeshLeft)); return m_360SphereRight; }
+            get { return Make(ref m_360SphereRight, () => new PanorameSphereMesh(P360SphereMeshLeft, RightName(P360SphereMeshLeft))); }
         }
         public PanorameHalfSphereMesh P180SphereMeshLeft
         {
-            get { if (Gone(m_180SphereLeft)) m_180SphereLeft = new PanorameHalfSphereMesh(); return m_180SphereLeft; }
+            get { return Make(ref m_180SphereLeft, () => new PanorameHalfSphereMesh()); }
         }
         public PanorameHalfSphereMesh P180SphereMeshRight
         {
-            get { if (Gone(m_180SphereRight)) m_180SphereRight = new PanorameHalfSphereMesh(P180SphereMeshLeft, RightName(P180SphereMeshLeft)); return m_180SphereRight; }
+            get { return Make(ref m_180SphereRight, () => new PanorameHalfSphereMesh(P180SphereMeshLeft, RightName(P180SphereMeshLeft))); }
         }
         public PanorameHalfCylinderMesh P360CylinderMeshLeft
         {
-            get { if (Gone(m_360CylinderLeft)) m_360CylinderLeft = new PanorameHalfCylinderMesh(); return m_360CylinderLeft; }
+            get { return Make(ref m_360CylinderLeft, () => new PanorameHalfCylinderMesh()); }
         }
         public PanorameHalfCylinderMesh P360CylinderMeshRight
         {
-            get { if (Gone(m_360CylinderRight)) m_360CylinderRight = new PanorameHalfCylinderMesh(P360CylinderMeshLeft, RightName(P360CylinderMeshLeft)); return m_360CylinderRight; }
+            get { return Make(ref m_360CylinderRight, () => new PanorameHalfCylinderMesh(P360CylinderMeshLeft, RightName(P360CylinderMeshLeft))); }
         }
         public PanoramePlaneMesh PNormalPlaneMeshLeft
         {
-            get { if (Gone(m_PlaneLeft)) m_PlaneLeft = new PanoramePlaneMesh(); return m_PlaneLeft; }
+            get { return Make(ref m_PlaneLeft, () => new PanoramePlaneMesh()); }
         }
         public PanoramePlaneMesh PNormalPlaneMeshRight
         {
-            get { if (Gone(m_PlaneRight)) m_PlaneRight = new PanoramePlaneMesh(PNormalPlaneMeshLeft, RightName(PNormalPlaneMeshLeft)); return m_PlaneRight; }
+            get { return Make(ref m_PlaneRight, () => new PanoramePlaneMesh(PNormalPlaneMeshLeft, RightName(PNormalPlaneMeshLeft))); }
         }
         public PanorameLiGuangMesh PLiGuangMeshLeft
         {
-            get { if (Gone(m_LiGuangLeft)) m_LiGuangLeft = new PanorameLiGuangMesh(); return m_LiGuangLeft; }
+            get { return Make(ref m_LiGuangLeft, () => new PanorameLiGuangMesh()); }
         }
         public PanorameLiGuangMesh PLiGuangRight
         {
-            get { if (Gone(m_LiGuangRight)) m_LiGuangRight = new PanorameLiGuangMesh(PLiGuangMeshLeft, RightName(PLiGuangMeshLeft)); return m_LiGuangRight; }
+            get { return Make(ref m_LiGuangRight, () => new PanorameLiGuangMesh(PLiGuangMeshLeft, RightName(PLiGuangMeshLeft))); }
         }
         public PanorameCubeMesh PCubeMeshLeft
         {
-            get { if (Gone(m_CubeLeft)) m_CubeLeft = new PanorameCubeMesh(); return m_CubeLeft; }
+            get { return Make(ref m_CubeLeft, () => new PanorameCubeMesh()); }
         }
         public PanorameCubeMesh PCubeMeshRight
         {
-            get { if (Gone(m_CubeRight)) m_CubeRight = new PanorameCubeMesh(PCubeMeshLeft, RightName(PCubeMeshLeft)); return m_CubeRight; }
+            get { return Make(ref m_CubeRight, () => new PanorameCubeMesh(PCubeMeshLeft, RightName(PCubeMeshLeft))); }
         }
     }
 }
