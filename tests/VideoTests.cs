@@ -45,10 +45,17 @@ namespace Tests
             Assert.True(Run.Frames(() => Scene.ShownTexture(CLProjecteeBase.m_left).width == 2800));
             Texture2D tex = Scene.ShownTexture(CLProjecteeBase.m_left);
             Assert.Equal(1400, tex.height);
-            Assert.True(Run.Frames(() => tex.GetPixel(1400, 700).r > 0.6f));
-            Color c = tex.GetPixel(1400, 700);
-            Assert.InRange(c.g, 0f, 0.15f);
-            Assert.InRange(c.b, 0f, 0.15f);
+            // Every uploaded frame is whole and red (the clip's colour), never red and blue swapped.
+            Assert.True(Run.Frames(() => tex.GetPixel(1400, 700).r + tex.GetPixel(1400, 700).b > 0.6f));
+            for (int i = 0; i < 20; i++)
+            {
+                Assert.True(Run.Frames(() => Time.frameCount % 2 == 0));
+                Color c = tex.GetPixel(1400, 700);
+                Assert.InRange(c.r, 0.6f, 1f);
+                Assert.InRange(c.g, 0f, 0.15f);
+                Assert.InRange(c.b, 0f, 0.15f);
+                System.Threading.Thread.Sleep(20);
+            }
             Assert.True(Run.Frames(() => Text("BottomBar/TotalVideoTimeTxt") == "00:04"));
             Assert.StartsWith("00:0", Text("BottomBar/CurVideoTimeTxt"));
             Assert.False(Ui("BottomBar/ProgressSlider/BufferArea/Buffer").gameObject.activeSelf);

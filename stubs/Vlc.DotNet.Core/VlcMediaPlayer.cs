@@ -106,9 +106,10 @@ namespace Vlc.DotNet.Core
 
         void Display(IntPtr opaque, IntPtr picture)
         {
-            byte[] frame = MemoryRenderer.frame ?? new byte[bufferSize];
+            // Each frame is made whole in a new array (the renderer hands on B,G,R, as a Windows bitmap
+            // holds it), then published: an array that CurrentBytes has handed out is never written.
+            byte[] frame = new byte[bufferSize];
             Marshal.Copy(buffer, frame, 0, bufferSize);
-            // The renderer hands on B,G,R, as a Windows bitmap holds it.
             for (int i = 0; i < bufferSize; i += 3)
             {
                 byte r = frame[i];
