@@ -156,12 +156,9 @@ namespace Tests
             Assert.Null(typeof(VlcMediaPlayer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vlc));
         }
 
-        [Fact]
-        public void SwipeTurnsTheViewAndDoubleTapTogglesFullScreen()
+        /// <summary>Drags the mouse 100 px to the left.</summary>
+        static void SwipeLeft()
         {
-            Scene.Open(Scene.Request("none", 3, 1, Scene.Data("sky.jpg")));
-            UnityEngine.Host.RunFrame(0.02f);
-            Transform camera = Camera.main.transform;
             Input.mousePosition = new Vector3(500, 500, 0);
             Input.SetMouseButton(0, true);
             for (int i = 1; i <= 5; i++)
@@ -171,6 +168,15 @@ namespace Tests
             }
             Input.SetMouseButton(0, false);
             UnityEngine.Host.RunFrame(0.02f);
+        }
+
+        [Fact]
+        public void SwipeTurnsTheViewAndDoubleTapTogglesFullScreen()
+        {
+            Scene.Open(Scene.Request("none", 3, 1, Scene.Data("sky.jpg")));
+            UnityEngine.Host.RunFrame(0.02f);
+            Transform camera = Camera.main.transform;
+            SwipeLeft();
             Assert.InRange(camera.eulerAngles.y, 15f, 17f);
 
             bool full = Screen.fullScreen;
@@ -183,6 +189,30 @@ namespace Tests
                 UnityEngine.Host.RunFrame(0.02f);
             }
             Assert.Equal(!full, Screen.fullScreen);
+        }
+
+        [Fact]
+        public void AttachedGyroTurnsTheCameraAndAfterDetachingSwipesDo()
+        {
+            Scene.Open(Scene.Request("none", 3, 1, Scene.Data("sky.jpg")));
+            UnityEngine.Host.RunFrame(0.02f);
+            Transform camera = Camera.main.transform;
+            CameraRotateCtrl control = camera.GetComponent<CameraRotateCtrl>();
+            Quaternion upright = Quaternion.Euler(90, 0, 0);
+            Input.gyro.attitude = upright;
+            control.AttachGyro();
+
+            // The camera eases to the new attitude, mirrored into Unity's frame: a yaw of -30 becomes 30.
+            Input.gyro.attitude = upright * Quaternion.Euler(0, -30, 0);
+            for (int i = 0; i < 60; i++) UnityEngine.Host.RunFrame(0.02f);
+            Assert.InRange(camera.eulerAngles.y, 29.9f, 30.1f);
+            Assert.True(Vector3.Distance(camera.forward, Quaternion.Euler(0, 30, 0) * Vector3.forward) < 0.002f, camera.eulerAngles.ToString());
+
+            control.DetachGyro();
+            Input.gyro.attitude = upright;
+            SwipeLeft();
+            Assert.InRange(camera.eulerAngles.y, 45f, 47f);
+            Input.gyro.attitude = Quaternion.identity;
         }
     }
 }
