@@ -25,11 +25,12 @@ namespace Tests
         }
 
         [Fact]
-        public void CenterShiftsTheChildrenSoTheirBoundsCentreIsOnTheParent()
+        public void CenterShiftsTheChildrenSoTheirBoundsCentreIsOnATurnedAndScaledParent()
         {
             var mesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) } };
             Transform parent = new GameObject("Parent").transform;
-            foreach (Vector3 at in new[] { new Vector3(2, 0, 0), new Vector3(4, 2, 0) })
+            // Far from the parent's origin, so that a wrong average shows; the parent is turned and scaled.
+            foreach (Vector3 at in new[] { new Vector3(6, 0, 0), new Vector3(8, 2, 0) })
             {
                 Transform child = new GameObject("Child").transform;
                 child.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
@@ -38,6 +39,8 @@ namespace Tests
                 child.localPosition = at;
             }
             parent.position = new Vector3(10, 0, 0);
+            parent.rotation = Quaternion.Euler(0, 0, 90);
+            parent.localScale = new Vector3(2, 2, 2);
 
             TransformTo.Center(parent);
             Assert.Equal(new Vector3(10, 0, 0), parent.position);

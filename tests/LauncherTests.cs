@@ -30,7 +30,7 @@ namespace Tests
             return Run.ReadShared(log);
         }
 
-        static void Launch(string dir, string request)
+        static void Launch(string dir, params string[] request)
         {
             var p = Run.Mono(Path.Combine(dir, "WindowsVRBridge.exe"), Path.GetTempPath(), request);
             Assert.True(p.WaitForExit(30000));
@@ -40,9 +40,10 @@ namespace Tests
         public void PictureRequestStartsTheMediaPlayerWithTheRequest()
         {
             string dir = Setup();
-            string request = "{\"name\":\"sky\",\"media_type\":1,\"media_layout_type\":1,\"online\":false,\"path\":\"/tmp/sky.jpg\"}";
-            Launch(dir, request);
-            Assert.Equal("lab started in " + Path.Combine(dir, "mp") + " with arguments: " + request + "\n", Started(dir, "mp"));
+            string request = "{\"name\":\"my sky\",\"media_type\":1,\"media_layout_type\":1,\"online\":false,\"path\":\"/tmp/my sky.jpg\"}";
+            // Under Mono the launcher's command line is its arguments joined by spaces.
+            Launch(dir, request.Split(' '));
+            Assert.Equal("lab started in " + Path.Combine(dir, "mp") + " with 1 argument(s): " + request + "\n", Started(dir, "mp"));
             string log = File.ReadAllText(Path.Combine(dir, "Log", "logger.txt"));
             Assert.Contains("json param:" + request, log);
             Assert.Contains("media_type:PICTURE", log);
@@ -54,7 +55,7 @@ namespace Tests
         {
             string dir = Setup();
             Launch(dir, "{\"media_type\":4}");
-            Assert.Equal("lab started in " + Path.Combine(dir, "ppt") + " with arguments: \n", Started(dir, "ppt"));
+            Assert.Equal("lab started in " + Path.Combine(dir, "ppt") + " with 0 argument(s): \n", Started(dir, "ppt"));
             Assert.False(File.Exists(Path.Combine(dir, "mp", "lab.log")));
         }
 
@@ -63,7 +64,7 @@ namespace Tests
         {
             string dir = Setup();
             Launch(dir, "{\"media_type\":5}");
-            Assert.Equal("lab started in " + Path.Combine(dir, "lab") + " with arguments: \n", Started(dir, "lab"));
+            Assert.Equal("lab started in " + Path.Combine(dir, "lab") + " with 0 argument(s): \n", Started(dir, "lab"));
         }
 
         /// <summary>The message box waits for a click: the launcher is still running and has started nothing.</summary>

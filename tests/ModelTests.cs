@@ -39,7 +39,7 @@ namespace Tests
             Assert.InRange(Vector3.Distance(camera.position, root.position), distance * 0.95f, distance + 0.001f);
             // The model is moved onto its root.
             Bounds bounds = root.GetComponentInChildren<Renderer>().bounds;
-            Assert.Equal(0f, bounds.center.y, 3);
+            Assert.True(bounds.center.magnitude < 1e-3f, bounds.center.ToString());
 
             // It eases towards the start angle until the user takes over.
             for (int i = 0; i < 20; i++) UnityEngine.Host.RunFrame(0.05f);
@@ -62,6 +62,16 @@ namespace Tests
             Input.SetAxis("Mouse ScrollWheel", -100);
             UnityEngine.Host.RunFrame(0.2f);
             Assert.Equal(distance * 2, Vector3.Distance(camera.position, root.position), 3);
+
+            // Played again while looking up (pitch -50), a touch takes over from that pitch.
+            camera.GetComponent<CameraViewTransform>().init(root);
+            Input.SetMouseButton(0, true);
+            Input.SetTouches(new Touch());
+            UnityEngine.Host.RunFrame(0.2f);
+            UnityEngine.Host.RunFrame(0.2f);
+            Input.SetTouches();
+            Input.SetMouseButton(0, false);
+            Assert.Equal(310f, camera.eulerAngles.x, 2);
         }
 
         [Fact]

@@ -41,7 +41,8 @@ namespace Tests
         public void OpensAPictureThenReopensAndClosesOverTcp()
         {
             string log = Path.Combine(PlayerDir, "Player_Data", "Log", "logger.txt");
-            Process p = Start(log, Scene.Request("sky", 1, 1, Scene.Data("sky.jpg")));
+            // One argument that holds a space, as the launcher passes it.
+            Process p = Start(log, Scene.Request("my sky", 1, 1, Scene.Data("sky.jpg")));
             try
             {
                 Assert.True(Run.Wait(() => Run.ReadShared(log).Contains("picture size:64x32")));

@@ -22,10 +22,14 @@ namespace Tests
                 PROJECT_TYPE.PLANE, PROJECT_TYPE.PLANE_DUAL, PROJECT_TYPE.LiGuang_360, PROJECT_TYPE.LiGuang_360_Dual };
             var shown = new System.Collections.Generic.List<GameObject>();
             var lefts = new System.Collections.Generic.List<string>();
+            var devices = new System.Collections.Generic.List<DEVICE_TYPE>();
+            LProjecteeManager.m_SeportDeviceCg.AddListener(devices.Add);
             foreach (PROJECT_TYPE type in types)
             {
+                devices.Clear();
                 Manager.SetProjectee(IMG_LAYOUT_FORMAT.NORMAL, type, Tex(type.ToString()));
                 bool dual = type.ToString().EndsWith("_DUAL") || type.ToString().EndsWith("_Dual");
+                Assert.Equal(dual ? DEVICE_TYPE.VR_STAND_SCREEN : DEVICE_TYPE.NORMAL_SIMGLE_SCREEN, devices.Last());
                 GameObject left = CLProjecteeBase.m_left;
                 Assert.True(left.activeSelf);
                 Assert.Equal(LayerMask.NameToLayer(dual ? "LeftView" : "Default"), left.layer);

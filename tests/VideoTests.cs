@@ -63,6 +63,15 @@ namespace Tests
             // At the end the replay button shows; replay plays from the start again.
             Assert.True(Run.Frames(() => PlayBtn.gameObject.activeSelf && PlayBtn.image.sprite != null && PlayBtn.image.sprite.name == "重新播放-二态", 15));
             Assert.False(Vlc(video).IsPlaying());
+
+            // A seek at the end plays on from there, and the end shows again.
+            VRVideoSlider slider = Ui("BottomBar/ProgressSlider").GetComponent<VRVideoSlider>();
+            slider.value2 = 0.5f;
+            slider.OnPointerClick(null);
+            Assert.True(Run.Frames(() => Vlc(video).IsPlaying() && Vlc(video).Time >= 1900, 1.2));
+            Assert.False(PlayBtn.gameObject.activeSelf);
+            Assert.True(Run.Frames(() => PlayBtn.gameObject.activeSelf, 15));
+            Assert.False(Vlc(video).IsPlaying());
             PlayBtn.onClick.Invoke();
             Assert.True(Run.Frames(() => Vlc(video).IsPlaying()));
             Assert.False(PlayBtn.gameObject.activeSelf);

@@ -49,6 +49,10 @@ public class BootLoader : MonoBehaviour {
 
     void OnApplicationQuit()
     {
+        if (server != null)
+        {
+            server.Close();
+        }
         CloseClientSocket(client);
     }
     /// <summary>
@@ -89,9 +93,9 @@ public class BootLoader : MonoBehaviour {
             string cmdline = Environment.CommandLine;
             Logger.LogFormat("cmdLine:{0}", cmdline);
             Logger.LogFormat("Environment.GetCommandLineArgs()[0]:{0}", Environment.GetCommandLineArgs()[0]);
-            // Strips the executable path from the full command line. What remains, including any
-            // leading quote or space, goes to MediaInfo.
-            string jsonStr = cmdline.Replace(Environment.GetCommandLineArgs()[0],string.Empty );//jsonStr:E:/Android/Game/abc.jpg img 0 c:/path/userdata/setting.xml
+            // The arguments after the executable, joined by spaces, go to MediaInfo: a request in one
+            // argument that holds spaces stays whole (the command line would quote it).
+            string jsonStr = string.Join(" ", Environment.GetCommandLineArgs(), 1, Environment.GetCommandLineArgs().Length - 1);//jsonStr:E:/Android/Game/abc.jpg img 0 c:/path/userdata/setting.xml
             return new MediaInfo(jsonStr);
         }
         return null;
@@ -163,17 +167,17 @@ public class BootLoader : MonoBehaviour {
 
 
     /// <summary>
-    /// Count and index are read outside the lock, while only RemoveAt is locked against the receive
-    /// thread.
+    /// The first message is read and removed under the lock against the receive thread.
     /// </summary>
     void Update()
     {
         while (lstRcvBuffer.Count > 0)
         {
 
-            byte[] bufferData = lstRcvBuffer[0];
+            byte[] bufferData;
             lock (bufferlocker)
             {
+                bufferData = lstRcvBuffer[0];
                 lstRcvBuffer.RemoveAt(0);
             }
             ProcessData(bufferData);
@@ -227,6 +231,7 @@ public class BootLoader : MonoBehaviour {
         {
             // Only the parameter is set to null, not the field.
             client.Shutdown(SocketShutdown.Both);
+            client.Close();
             client = null;
         }
     }

@@ -84,11 +84,14 @@ public class CameraViewTransform : MonoBehaviour
 			calculatePosByTouch(needDamping);
 			
 		}
-		// Angles are re-read from the camera after each step, so the next touch continues from the
-		// damped orientation.
-		m_x = transform.eulerAngles.y;
-		m_y = transform.eulerAngles.x;
-		m_isCanCtrl= true;
+		else
+		{
+			// Control starts from the current angles (pitch as -180..180, so an upward look stays
+			// within the limits); later touches add to them, as the mouse does.
+			m_x = transform.eulerAngles.y;
+			m_y = Mathf.DeltaAngle(0, transform.eulerAngles.x);
+			m_isCanCtrl= true;
+		}
 	}
 
 	void MouseCtrlPos()
@@ -105,7 +108,7 @@ public class CameraViewTransform : MonoBehaviour
             if(Input.GetMouseButton(0)||Input.GetAxis("Mouse ScrollWheel")!=0)
             {
             	m_x = transform.eulerAngles.y;
-            	m_y = transform.eulerAngles.x;
+            	m_y = Mathf.DeltaAngle(0, transform.eulerAngles.x);
             	m_isCanCtrl = true;
             	return;
             }
@@ -117,13 +120,12 @@ public class CameraViewTransform : MonoBehaviour
             	// user-driven motion.
             	transform.rotation = Quaternion.Lerp(transform.rotation,initQuat,Time.deltaTime*damping*0.5f);
             	transform.position = Vector3.Lerp(transform.position,p,Time.deltaTime*damping *0.5f);
-            	// Easing ends once the three Euler components are within 1 unit of initAngle,
-            	// measured as a vector distance.
-            	if (Vector3.Distance(transform.localEulerAngles,initAngle) <= 1f)
+            	// Easing ends once the camera is within 1 degree of the start rotation.
+            	if (Quaternion.Angle(transform.rotation,initQuat) <= 1f)
             	{
             		m_isCanCtrl=true;
             		m_x = transform.eulerAngles.y;
-            		m_y = transform.eulerAngles.x;
+            		m_y = Mathf.DeltaAngle(0, transform.eulerAngles.x);
             	}
             }           
         }
@@ -242,7 +244,7 @@ public class CameraViewTransform : MonoBehaviour
 		{
 			center += child.bounds.center;
 		}
-		center /= parent.GetComponentsInChildren<Transform>().Length;
+		center /= Mathf.Max(renders.Length, 1);
 
 		// Starting with zero size at center keeps that point inside the result.
 		Bounds bounds = new Bounds(center,Vector3.zero);
@@ -260,7 +262,8 @@ public class CameraViewTransform : MonoBehaviour
 		{
 			foreach (Transform child in parent)
 			{
-				child.position = child.position - bounds.center;
+				// The bounds are in the parent's frame, so the shift is too.
+				child.localPosition = child.localPosition - bounds.center;
 			}
 		}
 

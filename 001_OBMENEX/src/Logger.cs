@@ -50,6 +50,10 @@ public class Logger : MonoBehaviour
 
     private void OnApplicationQuit()
     {
+        if (writer == null)
+        {
+            return;
+        }
         writer.Close();
         writer.Dispose();
     }

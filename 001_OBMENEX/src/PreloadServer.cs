@@ -92,6 +92,7 @@ public class PreloadServer : MonoBehaviour {
 	private void CloseClientSocket(Socket client) {
 		if (client != null) {
 			client.Shutdown (SocketShutdown.Both);
+			client.Close ();
 			client = null;
 		}
 
@@ -100,8 +101,9 @@ public class PreloadServer : MonoBehaviour {
 
 	private void Update() {
 		while (lstRcvBuffer.Count > 0) {
-			byte[] data = lstRcvBuffer [0];
+			byte[] data;
 			lock(bufferlocker) {
+				data = lstRcvBuffer [0];
 				lstRcvBuffer.RemoveAt (0);
 			}
 			ProcessData (data);

@@ -41,7 +41,10 @@ public class VideoCtrl : BaseCtrl, IPlayer
 
     void Start()
     {
-        // RGB24 is 3 bytes per pixel, which is the stride ByteFlipY and SwapChannel assume.
+        // RGB24 is 3 bytes per pixel, which is the stride ByteFlipY and SwapChannel assume. The
+        // previous video's texture is released first.
+        if (mCurrentTexture != null)
+            Destroy(mCurrentTexture);
         mCurrentTexture = new Texture2D(defaultWidth, defaultHeight, TextureFormat.RGB24, false);
     }
 
@@ -98,6 +101,8 @@ public class VideoCtrl : BaseCtrl, IPlayer
         if (soundOff)
         {
             m_UICtrl.UpdateVolumePrecent(m_PreVolume);
+            // Muting keeps the player's volume for unmuting, so the stored one is set first.
+            mVlcMediaPlayer.Audio.Volume = m_PreVolume;
             OnSoundSwitch(true);
         }
         else
@@ -111,6 +116,9 @@ public class VideoCtrl : BaseCtrl, IPlayer
 
 	void OnDestroy()
     {
+        // Nothing was started before PlayMedia.
+        if (mVlcMediaPlayer == null)
+            return;
 
         if (PlayerPrefs.HasKey("volume")) {
 			mVlcMediaPlayer.Audio.Volume =PlayerPrefs.GetInt ("volume");
@@ -314,6 +322,15 @@ public class VideoCtrl : BaseCtrl, IPlayer
             // A seek while stopped or paused also resumes playback and switches the UI to playing.
             m_UICtrl.ChangePlayStates(false);
             mPosition = pr;
+            if (playerIsEnd)
+            {
+                // At the end Play alone does nothing: Stop then Play restarts it, and the progress
+                // loop, which ended there, starts again.
+                mVlcMediaPlayer.Stop();
+                mVlcMediaPlayer.Play();
+                updateCoroutine = StartCoroutine(UpdatePlayProgress());
+                playerIsEnd = false;
+            }
 
             mVlcMediaPlayer.Time = (long)time;
             m_UICtrl.UpdateVideoSliderPrecent((int)time, (int)mVlcMediaPlayer.Length);

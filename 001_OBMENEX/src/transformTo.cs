@@ -26,7 +26,7 @@ public class TransformTo
 		{
 			center += child.bounds.center;
 		}
-		center /= parent.GetComponentsInChildren<Transform>().Length;
+		center /= Mathf.Max(renders.Length, 1);
 
 		Bounds bounds = new Bounds(center,Vector3.zero);
 
@@ -39,10 +39,11 @@ public class TransformTo
 		parent.rotation = orginRot;
 		parent.localScale = orginScale;
 		
-		// Only direct children are shifted. Deeper descendants move with them.
+		// Only direct children are shifted, in the parent's frame as the bounds are. Deeper
+		// descendants move with them.
 		foreach (Transform child in parent)
 		{
-			child.position = child.position - bounds.center;
+			child.localPosition = child.localPosition - bounds.center;
 		}
 
 	}

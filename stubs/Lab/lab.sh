@@ -1,4 +1,4 @@
 #!/bin/sh
 # Stand-in for the lab program, which is not part of this project: it only records that it was
-# started, where, and with what arguments, in lab.log in its working directory.
-echo "lab started in $(pwd) with arguments: $*" >> lab.log
+# started, where, and with how many and what arguments, in lab.log in its working directory.
+echo "lab started in $(pwd) with $# argument(s): $*" >> lab.log

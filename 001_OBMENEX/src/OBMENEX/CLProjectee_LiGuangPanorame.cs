@@ -16,9 +16,9 @@ namespace OBMENEX
 		{
 			// Init rebinds m_left to this mode's mesh before it is shown.
 			Init();
-			// This mode reports no device type on activation.
 			CLProjecteeBase.m_left.SetActive(true);
 			(CLProjecteeBase.m_left.GetComponent<MeshRenderer>()).material.SetTexture("_MainTex", tex);
+            LProjecteeManager.m_SeportDeviceCg.Invoke(DEVICE_TYPE.NORMAL_SIMGLE_SCREEN);
 		}
 		public override void DeActive ()
 		{

@@ -84,9 +84,9 @@ namespace WindowsVRBridge
                     case MEDIA_TYPE.MODEL:
                         workDir = launcherConfigJson.GetDictItem("media_player").GetDictItem("work_directory").AsString();
                         enterProgram = launcherConfigJson.GetDictItem("media_player").GetDictItem("enter").AsString();
-                        // Only media player types pass the request on; embedded quotes are escaped
-                        // so the JSON survives as a single argument.
-                        processArgs = json.Replace("\"", "\\\"");
+                        // Only media player types pass the request on, quoted and with embedded
+                        // quotes escaped, so the JSON survives as a single argument.
+                        processArgs = "\"" + json.Replace("\"", "\\\"") + "\"";
                         break;
                     case MEDIA_TYPE.PPT3D:
                         workDir = launcherConfigJson.GetDictItem("3dppt").GetDictItem("work_directory").AsString();
