@@ -291,8 +291,7 @@ public class BakePlayerUICtrl : BasePlayerUI
                 {
                     // Rounded up before it is sent, so 12.1 sends 13 and any value above 0 sends
                     // at least 1.
-                    int temp = Mathf.CeilToInt(value);
-                    volumeChangedEvent(temp);
+                    volumeChangedEvent(Mathf.CeilToInt(value));
                 }
             }
             );
@@ -525,9 +524,7 @@ public class BakePlayerUICtrl : BasePlayerUI
     private Sprite LoadSprite(string path)
     {
         Texture2D col = (Texture2D)Resources.Load(path);
-        Sprite s = new Sprite();
-        s = Sprite.Create(col, new Rect(0, 0, col.width, col.height), new Vector2(0, 0));
-        return s;
+        return Sprite.Create(col, new Rect(0, 0, col.width, col.height), new Vector2(0, 0));
     }
 
     /// <summary>

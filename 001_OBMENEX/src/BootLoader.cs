@@ -32,9 +32,7 @@ public class BootLoader : MonoBehaviour {
         // that SwitchPlayer and ProcessData cause.
         DontDestroyOnLoad (this);
 
-        MediaInfo info = null;
-
-        info = PraseMediaInfoFromCmdline();
+        MediaInfo info = PraseMediaInfoFromCmdline();
         if (info != null)
         {
             Logger.LogFormat("mMediaInfo.mediaType :{0}", info.mediaType);

@@ -140,8 +140,7 @@ public class CameraViewTransform : MonoBehaviour
 	{
 		if(Input.GetMouseButton(0))
 		{
-			Vector3 mp = Input.mousePosition;
-			m_mouseposition = mp;
+			m_mouseposition = Input.mousePosition;
 			// 0.02 scales the axis delta. With xSpeed 200, one axis unit turns 4 degrees.
 			m_x += Input.GetAxis("Mouse X") * xSpeed * 0.02f;
 			
@@ -182,9 +181,8 @@ public class CameraViewTransform : MonoBehaviour
 		{
 
 			Touch touch = Input.GetTouch(0);
-			Vector3 mp = touch.position;
 
-			m_mouseposition = mp;
+			m_mouseposition = touch.position;
 			m_x += touch.deltaPosition.x * xSpeed * 0.02f;
 			
 			m_y -= touch.deltaPosition.y * ySpeed * 0.02f;

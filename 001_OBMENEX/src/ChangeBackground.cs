@@ -47,7 +47,7 @@ public class ChangeBackground : MonoBehaviour {
                 RenderSettings.skybox = skyboxs[i];
                 // The old light's on/off state carries over to the new one. A missing light counts
                 // as off.
-                lightIsOn = sceneLight && sceneLight.activeSelf ? true : false;
+                lightIsOn = sceneLight && sceneLight.activeSelf;
                 Destroy(sceneLight);
                 sceneLight = Instantiate(lights[m_index], Vector3.zero, Quaternion.identity) as GameObject;
                 sceneLight.name = "Light";

@@ -25,7 +25,7 @@ public class Logger : MonoBehaviour
         }
 
         // CreateText truncates, so each run starts with an empty log.
-        writer = File.CreateText(Application.dataPath + "/Log/logger.txt");
+        writer = File.CreateText(m_fileName);
     }
 
     public static void Log(object message)

@@ -39,7 +39,7 @@ public class MessageManager
     {
         if (m_dicEvents.ContainsKey(message))
         {
-            m_dicEvents[message] -= callBack as CommonEvent;
+            m_dicEvents[message] -= callBack;
             // Drops the key once the last handler is gone.
             if (m_dicEvents[message] == null)
             {

@@ -207,9 +207,7 @@ public class VideoCtrl : BaseCtrl, IPlayer
 
     DirectoryInfo GetVlcControlNeedLibDirectory()
     {
-        string currentDir = Environment.CurrentDirectory;
-        DirectoryInfo directoryInfo = null;
-        directoryInfo = new DirectoryInfo(Path.Combine(Application.dataPath, "../../vlc-lib"));
+        DirectoryInfo directoryInfo = new DirectoryInfo(Path.Combine(Application.dataPath, "../../vlc-lib"));
         Logger.LogFormat("p1:{0}", directoryInfo.FullName);
         return directoryInfo;
     }
@@ -307,8 +305,6 @@ public class VideoCtrl : BaseCtrl, IPlayer
 
     private void OnVideoProgressDraged(float percent)
     {
-        float pr = percent;
-
         // VLC time is in milliseconds, so 0.25 of a 120000 ms video seeks to 30000 ms.
         float time = percent * mVlcMediaPlayer.Length;//根据进度条的百分比计算当前应播放内容的时间
 
@@ -321,7 +317,7 @@ public class VideoCtrl : BaseCtrl, IPlayer
         {
             // A seek while stopped or paused also resumes playback and switches the UI to playing.
             m_UICtrl.ChangePlayStates(false);
-            mPosition = pr;
+            mPosition = percent;
             if (playerIsEnd)
             {
                 // At the end Play alone does nothing: Stop then Play restarts it, and the progress

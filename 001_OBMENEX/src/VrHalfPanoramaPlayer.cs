@@ -90,7 +90,6 @@ public class VrHalfPanoramaPlayer : MonoBehaviour {
         }
         else
         {
-            m_Texture = null;
             m_Texture = www.texture;
             AdjustProjectee(m_Texture);
         }

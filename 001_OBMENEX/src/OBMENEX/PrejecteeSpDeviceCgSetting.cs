@@ -30,12 +30,10 @@ namespace OBMENEX
             {
                 if (type == DEVICE_TYPE.VR_STAND_SCREEN)
                 {
-                    int code = 1;
                     // Hides the RightView layer from the left camera and LeftView from the right
                     // camera, so each eye sees only its own surface.
-                    left.cullingMask = left.cullingMask & ~(code << LayerMask.NameToLayer("RightView"));
-                    code = 1;
-                    right.cullingMask = right.cullingMask & ~(code << LayerMask.NameToLayer("LeftView"));
+                    left.cullingMask = left.cullingMask & ~(1 << LayerMask.NameToLayer("RightView"));
+                    right.cullingMask = right.cullingMask & ~(1 << LayerMask.NameToLayer("LeftView"));
                 }
             }
             else

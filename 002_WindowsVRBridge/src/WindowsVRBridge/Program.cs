@@ -104,7 +104,7 @@ namespace WindowsVRBridge
                 processInfo.Arguments = processArgs;
                 processInfo.WorkingDirectory = Path.Combine(System.Environment.CurrentDirectory, workDir);
                 // The launcher does not wait for the started program; it logs and exits.
-                Process proc = Process.Start(processInfo);
+                Process.Start(processInfo);
                 Logger.LogFormat("WorkingDirectory:{0}", processInfo.WorkingDirectory);
                 Logger.Log("Program end");
             }
