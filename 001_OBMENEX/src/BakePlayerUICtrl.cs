@@ -524,7 +524,7 @@ public class BakePlayerUICtrl : BasePlayerUI
     private Sprite LoadSprite(string path)
     {
         Texture2D col = (Texture2D)Resources.Load(path);
-        return Sprite.Create(col, new Rect(0, 0, col.width, col.height), new Vector2(0, 0));
+        return Sprite.Create(col, new Rect(0, 0, col.width, col.height), Vector2.zero);
     }
 
     /// <summary>

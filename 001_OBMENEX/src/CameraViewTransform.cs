@@ -232,7 +232,7 @@ public class CameraViewTransform : MonoBehaviour
 		Quaternion orginRot = parent.rotation;
 		Vector3 orginScale = parent.localScale;
 		parent.position = Vector3.zero;
-		parent.rotation = Quaternion.Euler(Vector3.zero);
+		parent.rotation = Quaternion.identity;
 		parent.localScale = Vector3.one;
 
 

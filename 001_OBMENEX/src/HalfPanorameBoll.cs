@@ -58,24 +58,24 @@ public class HalfPanorameBoll
         m_Obj.AddComponent<SkinnedMeshRenderer>();
         m_Renderer = m_Obj.GetComponent<SkinnedMeshRenderer>();	
         Vector3[] vertices = new Vector3[10000];	
-        for (int i = 0; i < 100; i++)			
+        for (int i = 0; i < LIENUM; i++)			
         {
-            for (int j = 0; j < 100; j++)		
+            for (int j = 0; j < HANGNUM; j++)		
             {		
                 // Row i sets the polar angle from 0 to PI, and column j sets the azimuth from 0 to
                 // 2*PI. Each index runs 0 to 99, so the step is 1/99.
-                vertices[i * 100 + j] = new Vector3(Mathf.Sin(PI * i / 99) * Mathf.Sin(2 * PI * j / 99), Mathf.Cos(PI * i / 99), Mathf.Sin(PI * i / 99) * Mathf.Cos(2 * PI * j / 99));
+                vertices[i * HANGNUM + j] = new Vector3(Mathf.Sin(PI * i / 99) * Mathf.Sin(2 * PI * j / 99), Mathf.Cos(PI * i / 99), Mathf.Sin(PI * i / 99) * Mathf.Cos(2 * PI * j / 99));
             }
         }
         mesh.vertices = vertices;
         Vector2[] uv = new Vector2[10000];
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < LIENUM; i++)
         {
-            for (int j = 0; j < 100; j++)
+            for (int j = 0; j < HANGNUM; j++)
             {
                 // The U coordinate falls by 2/99 per column, so U runs from 1 at j=0 to 0 near
                 // j=49 and goes negative after that.
-                uv[i * 100 + j] = new Vector2(1 - j * 1.0f / 99 * 2, 1 - i * 1.0f / 99);
+                uv[i * HANGNUM + j] = new Vector2(1 - j * 1.0f / 99 * 2, 1 - i * 1.0f / 99);
             }
         }
         mesh.uv = uv;
@@ -89,12 +89,12 @@ public class HalfPanorameBoll
                 // Each quad takes 6 indices. The offset uses a stride of 2*99 per row and 2 per
                 // column, so quads are spaced 6 indices apart within a row.
                 int k = (i * 2 * 99 + j * 2) * 3;
-				triangles[k] = i * 100 + j;
-				triangles[k + 1] = (i + 1) * 100 + j;
-				triangles[k + 2] = i * 100 + j + 1;
-				triangles[k + 3] = (i + 1) * 100 + j + 1;
-				triangles[k + 4] = i * 100 + j + 1;
-				triangles[k + 5] = (i + 1) * 100 + j;
+				triangles[k] = i * HANGNUM + j;
+				triangles[k + 1] = (i + 1) * HANGNUM + j;
+				triangles[k + 2] = i * HANGNUM + j + 1;
+				triangles[k + 3] = (i + 1) * HANGNUM + j + 1;
+				triangles[k + 4] = i * HANGNUM + j + 1;
+				triangles[k + 5] = (i + 1) * HANGNUM + j;
             }
         }
         mesh.triangles = triangles;
@@ -142,7 +142,7 @@ public class HalfPanorameBoll
         bones[2] = new GameObject("Middle").transform;
         bones[2].parent = m_Obj.transform;
         bones[2].localRotation = Quaternion.identity;
-        bones[2].localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+        bones[2].localPosition = Vector3.zero;
         bindPoses[2] = bones[2].worldToLocalMatrix * m_Obj.transform.localToWorldMatrix;
         // Scale is set only after the bind poses are computed, so the poses record unit scale.
         m_Obj.transform.localScale = new Vector3(5,5,5);

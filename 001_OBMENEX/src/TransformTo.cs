@@ -17,8 +17,8 @@ public class TransformTo
 		Quaternion orginRot = parent.rotation;
 		Vector3 orginScale = parent.localScale;
 		parent.position = Vector3.zero;
-		parent.rotation = Quaternion.Euler(Vector3.zero);
-		parent.localScale = new Vector3(1f,1f,1f);
+		parent.rotation = Quaternion.identity;
+		parent.localScale = Vector3.one;
 
 		Vector3 center = Vector3.zero;
 		Renderer[] renders = parent.GetComponentsInChildren<Renderer>();

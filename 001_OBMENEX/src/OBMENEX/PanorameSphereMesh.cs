@@ -36,9 +36,9 @@ namespace OBMENEX
 
         public override void ResetObjTrans()
         {
-            m_MeshObj.transform.position  = new Vector3(0, 0, 0);
+            m_MeshObj.transform.position  = Vector3.zero;
             m_MeshObj.transform.localScale  = new Vector3(8, 8, 8);
-            m_MeshObj.transform.eulerAngles  = new Vector3(0, 0, 0);
+            m_MeshObj.transform.eulerAngles  = Vector3.zero;
         }
         /// <summary>
         /// 创建球面
