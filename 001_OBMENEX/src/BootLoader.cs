@@ -32,7 +32,7 @@ public class BootLoader : MonoBehaviour {
         // that SwitchPlayer and ProcessData cause.
         DontDestroyOnLoad (this);
 
-        MediaInfo info = PraseMediaInfoFromCmdline();
+        MediaInfo info = ParseMediaInfoFromCmdline();
         if (info != null)
         {
             Logger.LogFormat("mMediaInfo.mediaType :{0}", info.mediaType);
@@ -78,7 +78,7 @@ public class BootLoader : MonoBehaviour {
     /// <summary>
     /// 开机后，若没有收到广播事件，则通过pc端的媒体信息播放
     /// </summary>
-    MediaInfo PraseMediaInfoFromCmdline()
+    MediaInfo ParseMediaInfoFromCmdline()
     {
         // Args[0] is the executable, so at least one more argument is needed.
         if (Environment.GetCommandLineArgs().Length < 2)
@@ -189,14 +189,14 @@ public class BootLoader : MonoBehaviour {
 
         Logger.LogFormat("receive data:{0}", strData);
 
-        IJsonNode myJob = MyJson.Parse(strData);
+        IJsonNode command = MyJson.Parse(strData);
 
         // Code 1 reopens with the JSON in "data" and code 4 returns to the Boot scene. Other codes
         // are ignored.
-        int code = myJob.GetDictItem("code").AsInt();
+        int code = command.GetDictItem("code").AsInt();
         if (code == 1)
         {
-            string jsonStr = myJob.GetDictItem("data").ToString();
+            string jsonStr = command.GetDictItem("data").ToString();
             Logger.LogFormat("重新打开：{0}", jsonStr);
             MediaInfo info = new MediaInfo(jsonStr);
 

@@ -114,8 +114,8 @@ public class PreloadServer : MonoBehaviour {
 		if (data.Length < 8) {
 			return;
 		}
-		int tempLength = BitConverter.ToInt32 (data, 0);
-		if (tempLength < 4) {
+		int length = BitConverter.ToInt32 (data, 0);
+		if (length < 4) {
 			return;
 		}
 
@@ -123,21 +123,21 @@ public class PreloadServer : MonoBehaviour {
 		switch (cmd) {
 		case 1:
 			{
-				if (tempLength < 8 || tempLength > data.Length) {
+				if (length < 8 || length > data.Length) {
 					break;
 				}
-				string file = Encoding.UTF8.GetString (data, 8, tempLength - 8);
+				string file = Encoding.UTF8.GetString (data, 8, length - 8);
 				_Log.Info (null, "Receive preload command, file:{0}", file);
 				loader.LoadModel (file);
 			}
 			break;
 		case 2:
 			{
-				if (tempLength < 8 || tempLength > data.Length) {
+				if (length < 8 || length > data.Length) {
 					break;
 				}
 				Application.runInBackground = true;
-				string file = Encoding.UTF8.GetString (data, 8, tempLength - 8);
+				string file = Encoding.UTF8.GetString (data, 8, length - 8);
 				_Log.Info (null, "Receive play command, file:{0}", file);
 				loader.PlayModel (file);
 			}

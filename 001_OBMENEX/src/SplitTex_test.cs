@@ -38,47 +38,47 @@ public class SplitTex_test : MonoBehaviour {
         float lenSec = tex.height / 6.0f;
         // This reads 5 columns fewer than the full width, so the right edge of each face gets
         // dropped.
-        int Width = tex.width-5; int lenXsec = Mathf.FloorToInt(lenSec);
-        int height = 0;
+        int faceWidth = tex.width-5; int faceHeight = Mathf.FloorToInt(lenSec);
+        int x = 0;
 
-        int width = 0;
-        Color[] col = tex.GetPixels(height, width, Width, lenXsec);
-        Texture2D Tcopy = new Texture2D(Width, lenXsec);
+        int y = 0;
+        Color[] col = tex.GetPixels(x, y, faceWidth, faceHeight);
+        Texture2D Tcopy = new Texture2D(faceWidth, faceHeight);
         Tcopy.SetPixels(col);
         Tcopy.Apply();
         target[0] = Tcopy;
 
-        width = Mathf.FloorToInt(lenSec);
-        col = tex.GetPixels(height, width, Width, lenXsec);
-        Tcopy = new Texture2D(Width, lenXsec);
+        y = Mathf.FloorToInt(lenSec);
+        col = tex.GetPixels(x, y, faceWidth, faceHeight);
+        Tcopy = new Texture2D(faceWidth, faceHeight);
         Tcopy.SetPixels(col);
         Tcopy.Apply();
         target[1] = Tcopy;
 
-        width = Mathf.FloorToInt(lenSec*2);
-        col = tex.GetPixels(height, width, Width, lenXsec);
-        Tcopy = new Texture2D(Width, lenXsec);
+        y = Mathf.FloorToInt(lenSec*2);
+        col = tex.GetPixels(x, y, faceWidth, faceHeight);
+        Tcopy = new Texture2D(faceWidth, faceHeight);
         Tcopy.SetPixels(col);
         Tcopy.Apply();
         target[2] = Tcopy;
 
-        width = Mathf.FloorToInt(lenSec*3);
-        col = tex.GetPixels(height, width, Width, lenXsec);
-        Tcopy = new Texture2D(Width, lenXsec);
+        y = Mathf.FloorToInt(lenSec*3);
+        col = tex.GetPixels(x, y, faceWidth, faceHeight);
+        Tcopy = new Texture2D(faceWidth, faceHeight);
         Tcopy.SetPixels(col);
         Tcopy.Apply();
         target[3] = Tcopy;
 
-        width = Mathf.FloorToInt(lenSec*4);
-        col = tex.GetPixels(height, width, Width, lenXsec);
-        Tcopy = new Texture2D(Width, lenXsec);
+        y = Mathf.FloorToInt(lenSec*4);
+        col = tex.GetPixels(x, y, faceWidth, faceHeight);
+        Tcopy = new Texture2D(faceWidth, faceHeight);
         Tcopy.SetPixels(col);
         Tcopy.Apply();
         target[4] = Tcopy;
 
-        width = Mathf.FloorToInt(lenSec*5);
-        col = tex.GetPixels(height, width, Width, lenXsec);
-        Tcopy = new Texture2D(Width, lenXsec);
+        y = Mathf.FloorToInt(lenSec*5);
+        col = tex.GetPixels(x, y, faceWidth, faceHeight);
+        Tcopy = new Texture2D(faceWidth, faceHeight);
         Tcopy.SetPixels(col);
         Tcopy.Apply();
         target[5] = Tcopy;

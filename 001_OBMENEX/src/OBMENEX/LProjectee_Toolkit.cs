@@ -27,17 +27,17 @@ namespace OBMENEX
             // The texture is a vertical strip of six square faces; for example a height of 6144 gives
             // 1024 rows per face.
             float lenSec = tex.height / 6.0f;
-            int Width = tex.width;  int lenXsec = Mathf.FloorToInt(lenSec);
+            int faceWidth = tex.width;  int faceHeight = Mathf.FloorToInt(lenSec);
             for (int i = 0; i < 6; i++)
             {
-                int height = 0;
-                int width = Mathf.FloorToInt(i * lenSec);
+                int x = 0;
+                int y = Mathf.FloorToInt(i * lenSec);
                 // GetPixels takes x first and then y: here x is always 0 and y is i * lenSec, so each
                 // slice is a full-width horizontal band.
-                Color[] col = tex.GetPixels(height, width, Width, lenXsec);
+                Color[] col = tex.GetPixels(x, y, faceWidth, faceHeight);
                 // The new texture's size has to equal the block read, because SetPixels without a size
                 // expects width times height colors.
-                Texture2D Tcopy = new Texture2D(Width, lenXsec);
+                Texture2D Tcopy = new Texture2D(faceWidth, faceHeight);
                 Tcopy.SetPixels(col);
                 Tcopy.Apply();
                 target[i] = Tcopy;

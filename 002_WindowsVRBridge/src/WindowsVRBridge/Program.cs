@@ -111,11 +111,11 @@ namespace WindowsVRBridge
             catch( Exception ee )
             {
                 string logStr = "";
-                string dir = "出现应用程序未处理的异常：" + System.DateTime.Now.ToString() + "\r\n";
+                string header = "出现应用程序未处理的异常：" + System.DateTime.Now.ToString() + "\r\n";
                 // Inside a catch the exception is never null, so this else branch never runs.
                 if (ee != null)
                 {
-                    logStr = string.Format(dir + "异常类型：{0}\r\n异常消息：{1}\r\n异常信息：{2}\r\n", ee.GetType().Name, ee.Message, ee.StackTrace);
+                    logStr = string.Format(header + "异常类型：{0}\r\n异常消息：{1}\r\n异常信息：{2}\r\n", ee.GetType().Name, ee.Message, ee.StackTrace);
                 }
                 else
                 {
@@ -136,11 +136,11 @@ namespace WindowsVRBridge
         static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
             string logStr = "";
-            string dir = "出现应用程序未处理的异常：" + System.DateTime.Now.ToString() + "\r\n";
+            string header = "出现应用程序未处理的异常：" + System.DateTime.Now.ToString() + "\r\n";
             Exception ee = e.Exception;
             if (ee != null)
             {
-                logStr = string.Format(dir + "异常类型：{0}\r\n异常消息：{1}\r\n异常信息：{2}\r\n", ee.GetType().Name, ee.Message, ee.StackTrace);
+                logStr = string.Format(header + "异常类型：{0}\r\n异常消息：{1}\r\n异常信息：{2}\r\n", ee.GetType().Name, ee.Message, ee.StackTrace);
             }
             else
             {
@@ -152,10 +152,10 @@ namespace WindowsVRBridge
         {
             string logStr = "";
             Exception error = e.ExceptionObject as Exception;
-            string dir = "出现应用程序未处理的异常：" + System.DateTime.Now.ToString() + "\r\n";
+            string header = "出现应用程序未处理的异常：" + System.DateTime.Now.ToString() + "\r\n";
             if (error != null)
             {
-                logStr = string.Format(dir + "Application UnhandledException:{0};\n\r堆栈信息:{1}", error.Message, error.StackTrace);
+                logStr = string.Format(header + "Application UnhandledException:{0};\n\r堆栈信息:{1}", error.Message, error.StackTrace);
             }
             else
             {
