@@ -1,4 +1,7 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using Media;
 using OBMENEX;
 using UnityEngine;
@@ -163,6 +166,41 @@ namespace Tests
             SceneManager.LoadScene("Boot");
             Assert.Null(GameObject.Find("video_player"));
             Assert.Null(typeof(VlcMediaPlayer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vlc));
+        }
+
+        [Fact]
+        public void BackEndsWithTheSocketsClosedAndTheirPendingCallsEnd()
+        {
+            foreach (bool connected in new[] { false, true })
+            {
+                // The Player's BootLoader (its Logger is left out: it closes the shared log on quit).
+                BootLoader loader = null;
+                UnityEngine.Host.BuildScene(() => loader = new GameObject("BootLoader").AddComponent<BootLoader>());
+                Open();
+                TcpClient client = connected ? new TcpClient("127.0.0.1", 12001) : null;
+                System.Threading.Thread.Sleep(300);
+                Ui("TopBar/BackBtn").GetComponent<Button>().onClick.Invoke();
+                UnityEngine.Host.RunFrame(0.02f);
+                Assert.True(UnityEngine.Host.quit);
+                UnityEngine.Host.quit = UnityEngine.Host.quitRequested = false;
+                var listener = new TcpListener(IPAddress.Loopback, 12001);
+                listener.Start();
+                listener.Stop();
+
+                // The pending accept or receive completes on its closed socket. The test host keeps
+                // going past an exception on that thread (the Player dies of it), so the completion
+                // is called here as the socket calls it, and must just end.
+                if (connected)
+                {
+                    object socket = typeof(BootLoader).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(loader);
+                    typeof(BootLoader).GetMethod("OnReceive", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, new object[] { new Task(delegate { }, socket) });
+                    client.Close();
+                }
+                else
+                {
+                    loader.OnAccept(null);
+                }
+            }
         }
 
         /// <summary>Drags the mouse 100 px to the left.</summary>

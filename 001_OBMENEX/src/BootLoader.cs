@@ -120,7 +120,15 @@ public class BootLoader : MonoBehaviour {
 
     public void OnAccept(IAsyncResult ar)
     {
-        client = server.EndAccept(ar);
+        try
+        {
+            client = server.EndAccept(ar);
+        }
+        catch (ObjectDisposedException)
+        {
+            // The listener was closed on quit: the pending accept just ends.
+            return;
+        }
         Logger.LogFormat("……OnAccept……client:{0}", client.Handle.ToString());
         client.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(OnReceive), client);
     }
@@ -159,6 +167,10 @@ public class BootLoader : MonoBehaviour {
         {
             _Log.Error(null, e.StackTrace);
             RestartAccept(socket);
+        }
+        catch (ObjectDisposedException)
+        {
+            // The socket was closed on quit: the pending receive just ends.
         }
        
     }
