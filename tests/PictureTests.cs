@@ -164,6 +164,8 @@ namespace Tests
                 Assert.NotNull(GameObject.Find("Main Camera"));
                 Assert.NotNull(GameObject.Find("BootLoader"));
             }
+            // Kept across scenes, it goes here: a later test's quit would close its Logger's log.
+            UnityEngine.Object.Destroy(GameObject.Find("BootLoader"));
         }
     }
 }

@@ -107,6 +107,8 @@ namespace Tests
         public void SwitcherStepsThroughItsFivePairsAndProjectsALoadedPicture()
         {
             Scene.Register();
+            // A video left playing by an earlier test would put its frames on the projection.
+            SceneManager.LoadScene("Boot");
             VrHalfPanoramaPlayer switcher = null;
             UnityEngine.Host.BuildScene(() =>
             {
