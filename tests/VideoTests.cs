@@ -171,11 +171,19 @@ namespace Tests
         [Fact]
         public void BackEndsWithTheSocketsClosedAndTheirPendingCallsEnd()
         {
-            foreach (bool connected in new[] { false, true })
+            // No client; a client; a client with the Player's Logger, which closes the log on quit.
+            foreach (int run in new[] { 0, 1, 2 })
             {
-                // The Player's BootLoader (its Logger is left out: it closes the shared log on quit).
+                bool connected = run > 0;
                 BootLoader loader = null;
-                UnityEngine.Host.BuildScene(() => loader = new GameObject("BootLoader").AddComponent<BootLoader>());
+                if (run < 2)
+                    UnityEngine.Host.BuildScene(() => loader = new GameObject("BootLoader").AddComponent<BootLoader>());
+                else
+                {
+                    Scene.Register();
+                    UnityEngine.Host.BuildScene(Player.Scenes.BuildStart);
+                    loader = GameObject.Find("BootLoader").GetComponent<BootLoader>();
+                }
                 Open();
                 TcpClient client = connected ? new TcpClient("127.0.0.1", 12001) : null;
                 System.Threading.Thread.Sleep(300);
@@ -185,21 +193,37 @@ namespace Tests
                 UnityEngine.Host.quit = UnityEngine.Host.quitRequested = false;
                 var listener = new TcpListener(IPAddress.Loopback, 12001);
                 listener.Start();
-                listener.Stop();
 
                 // The pending accept or receive completes on its closed socket. The test host keeps
                 // going past an exception on that thread (the Player dies of it), so the completion
                 // is called here as the socket calls it, and must just end.
-                if (connected)
+                MethodInfo onReceive = typeof(BootLoader).GetMethod("OnReceive", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (run == 2)
+                {
+                    // Mono mostly ends it with a SocketException ("interrupted") before the close has
+                    // marked the socket, after the Logger closed the log. A receive ends so when its
+                    // socket closes here; its state, an open socket, stands for the one not yet marked.
+                    TcpClient peer = new TcpClient("127.0.0.1", 12001);
+                    Socket accepted = listener.AcceptSocket();
+                    System.IAsyncResult ar = peer.Client.BeginReceive(new byte[1], 0, 1, SocketFlags.None, null, accepted);
+                    peer.Close();
+                    ar.AsyncWaitHandle.WaitOne();
+                    try { onReceive.Invoke(loader, new object[] { ar }); }
+                    // The log opens anew for the tests that follow.
+                    finally { typeof(Logger).GetField("writer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); }
+                    accepted.Close();
+                }
+                else if (connected)
                 {
                     object socket = typeof(BootLoader).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(loader);
-                    typeof(BootLoader).GetMethod("OnReceive", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loader, new object[] { new Task(delegate { }, socket) });
-                    client.Close();
+                    onReceive.Invoke(loader, new object[] { new Task(delegate { }, socket) });
                 }
                 else
                 {
                     loader.OnAccept(null);
                 }
+                listener.Stop();
+                if (client != null) client.Close();
             }
         }
 

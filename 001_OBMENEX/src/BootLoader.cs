@@ -18,6 +18,8 @@ public class BootLoader : MonoBehaviour {
     private Thread serverThread = null;
     private Socket server = null;
     private Socket client = null;
+    // Set on quit, before the sockets close: a pending receive that they end then just ends.
+    private volatile bool isQuitting = false;
 
     //服务器端口
     public int port = 12001;
@@ -47,6 +49,7 @@ public class BootLoader : MonoBehaviour {
 
     void OnApplicationQuit()
     {
+        isQuitting = true;
         if (server != null)
         {
             server.Close();
@@ -165,6 +168,12 @@ public class BootLoader : MonoBehaviour {
         }
         catch (SocketException e)
         {
+            if (isQuitting)
+            {
+                // The socket was closed on quit, and Mono often ends the pending receive with
+                // this exception ("interrupted"): it just ends, as below.
+                return;
+            }
             _Log.Error(null, e.StackTrace);
             RestartAccept(socket);
         }
